@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 
-using NGDataView.Controls;
 
 #pragma warning disable 1591
 
@@ -83,12 +82,12 @@ namespace NGDataView
         void GenerateEventHandlers()
         {
             Loaded += new RoutedEventHandler(DataViewContent_Loaded);
-            ucDataViewImageLog.EnableSoftTrigger += new Controls.DataViewImageLog.EnableSoftTriggerDelegate(ucDataViewImageLog_EnableSoftTrigger);
-            ucDataViewImageSettings.ExitSettings += new Controls.DataViewImageSettings.ExitSettingsDelegate(ucDataViewImageSettings_ExitSettings);
-            ucDataViewImageSettings.ApplySettings += new Controls.DataViewImageSettings.ApplySettingsDelegate(ucDataViewImageSettings_ApplySettings);
-            ucDataViewImageSettings.ImageSettingsSaved += new Controls.DataViewImageSettings.ImageSettingsSavedDelegate(ucDataViewImageSettings_ImageSettingsSaved);
-            ucDataViewImageSettings.PrintSettings += new Controls.DataViewImageSettings.PrintSettingsDelegate(ucDataViewImageSettings_PrintSettings);
-            ucDataViewImageSettings.AddImageToLog += new Controls.DataViewImageSettings.AddImageToLogDelegate(ucDataViewImageSettings_AddImageToLog);
+            ucDataViewImageLog.EnableSoftTrigger += new DataViewImageLog.EnableSoftTriggerDelegate(ucDataViewImageLog_EnableSoftTrigger);
+            ucDataViewImageSettings.ExitSettings += new DataViewImageSettings.ExitSettingsDelegate(ucDataViewImageSettings_ExitSettings);
+            ucDataViewImageSettings.ApplySettings += new DataViewImageSettings.ApplySettingsDelegate(ucDataViewImageSettings_ApplySettings);
+            ucDataViewImageSettings.ImageSettingsSaved += new DataViewImageSettings.ImageSettingsSavedDelegate(ucDataViewImageSettings_ImageSettingsSaved);
+            ucDataViewImageSettings.PrintSettings += new DataViewImageSettings.PrintSettingsDelegate(ucDataViewImageSettings_PrintSettings);
+            ucDataViewImageSettings.AddImageToLog += new DataViewImageSettings.AddImageToLogDelegate(ucDataViewImageSettings_AddImageToLog);
         }
         void HideAllViews()
         {
@@ -668,7 +667,7 @@ namespace NGDataView
         {
             if (!ucDataViewImageLog.IsLogFull())
             {
-                ucDataViewImageLog.InsetNewImage(scannedAt, scannedImage, type, rawImage, rawImageType);
+                Guid imageGuid = ucDataViewImageLog.InsetNewImage(scannedAt, scannedImage, type, rawImage, rawImageType);
                 MemoryStream memoryStream = new System.IO.MemoryStream();
                 BmpBitmapEncoder encoder = new BmpBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(scannedImage));
@@ -681,7 +680,6 @@ namespace NGDataView
                     bmp.StreamSource = memoryStream;
                     bmp.EndInit();
                     {
-                        Guid imageGuid = Guid.NewGuid();
                         // Images taken from the settings view are logged with a one-element zero
                         // label array, since there is no scanner data label.
                         NGSolutionGlobals.ScanData scanData = new NGSolutionGlobals.ScanData(scannedAt, "IMAGE", GetCurrentComMode(), 1, new int[1]);
@@ -764,7 +762,7 @@ namespace NGDataView
             if (!isLoaded)
             {
                 scanDataCollection.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(_ScanDataCollection_CollectionChanged);
-                ucDataViewImageLog.DataViewImageCollectionChanged += new Controls.DataViewImageLog.DataViewImageCollectionChangedDelegate(ucDataViewImageLog_DataViewImageCollectionChanged);
+                ucDataViewImageLog.DataViewImageCollectionChanged += new DataViewImageLog.DataViewImageCollectionChangedDelegate(ucDataViewImageLog_DataViewImageCollectionChanged);
             }
             isLoaded = true;
         }

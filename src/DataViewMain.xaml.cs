@@ -18,6 +18,7 @@ namespace NGDataView
         {
             InitializeComponent();
             GenerateEventHandlers();
+            ucMenuBar.State = GlobalEnumerations.DataViewState.ScannerList;
         }
 
         #endregion
