@@ -130,6 +130,11 @@ namespace Tests
                 manager.SaveImageToPC("bad\0name.bmp", raw, true, GlobalEnumerations.ImageTypes.IMAGE_BITMAP));
             Assert.Equal(GlobalEnumerations.IOReturnCodes.FILE_ALREADY_EXISTS,
                 manager.SaveImageToPC(path, raw, false, GlobalEnumerations.ImageTypes.IMAGE_BITMAP));
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.IFAILURE,
+                manager.SaveImageToPC(path, null, true, GlobalEnumerations.ImageTypes.IMAGE_BITMAP));
+            string folderNamedLikeAnImage = Directory.CreateDirectory(Path.Combine(folder, "taken.bmp")).FullName;
+            Assert.Equal(GlobalEnumerations.IOReturnCodes.IFILE_WRITE_ACCESS,
+                manager.SaveImageToPC(folderNamedLikeAnImage, raw, true, GlobalEnumerations.ImageTypes.IMAGE_BITMAP));
         }
 
         [Fact]
