@@ -144,6 +144,7 @@ namespace NGDataView
             ucDataViewImageItem.CaptureNewImage += new DataViewImageItem.CaptureNewImageDelegate(ucDataViewImageItem_CaptureNewImage);
             ucDataViewImageItem.CaptureError += new DataViewImageItem.CaptureErrorDelegate(ucDataViewImageItem_CaptureError);
             ucDataViewImageItem.SaveImage += new DataViewImageItem.SaveImageDelegate(ucDataViewImageItem_SaveImage);
+            ucDataViewImageItem.DeleteImage += new DataViewImageItem.DeleteImageDelegate(ucDataViewImageItem_DeleteImage);
         }
 
         //-----------------------------------------------------------------------
@@ -266,6 +267,13 @@ namespace NGDataView
         void ucDataViewImageItem_CaptureNewImage()
         {
             CaptureNewImage();
+        }
+
+        //-----------------------------------------------------------------------
+        void ucDataViewImageItem_DeleteImage(String path, Guid itemGuid)
+        {
+            // The preview's Delete asks and removes the image shown, as the screen's Delete does.
+            btnDelete_Click(this, null);
         }
 
         #endregion Event Methods
