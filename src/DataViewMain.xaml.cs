@@ -328,9 +328,6 @@ namespace NGDataView
         {
             reportData.SessionStart = ucDataViewContent.SessionStartTime;
             reportData.Mode = ucDataViewContent.GetMode();
-            // TotalScans is taken from ReportScanItem, while scans are added to DataViewScanItem.
-            // The count therefore depends on how ReportConfigData relates the two.
-            reportData.TotalScans = reportData.ReportScanItem.Count;
             
             // IsChecked.Value throws if the checkbox is in the indeterminate (null) state.
             if (ucDataViewContent.chkSpecialCharacters.IsChecked.Value)
@@ -351,6 +348,9 @@ namespace NGDataView
             {
                 reportData.ReportType = GlobalEnumerations.DataViewReportTypes.TEXT;
             }
+
+            // TotalScans counts ReportScanItem, the items of ReportType, so it is set after the type.
+            reportData.TotalScans = reportData.ReportScanItem.Count;
 
             // The popup is modal and owned by the main window, so the session screen stays blocked
             // until it closes. It receives the live reportData rather than a snapshot.
