@@ -405,8 +405,10 @@ namespace NGDataView
         {
             scannerDOM = dom;
             // Runs the connected path once at once so the mode list and label are filled for the
-            // newly set DOM.
+            // newly set DOM; in RSM offline mode, where that path does nothing, they are filled here.
             ScannerConnected(selectedScanner.Scanner);
+            if (IsRSMOfflineMode())
+                UpdateUI();
             SetBeepButtonState(dom.IsRSM2);
         }
 
