@@ -178,6 +178,12 @@ namespace NGDataView
             scannerDataBINDER.RemoveAll();
             ToggleMainProgressIndicator(false);
             Mouse.OverrideCursor = Cursors.Arrow;
+
+            if (IsWaitDialogActive)
+            {
+                waitDialog.Close();
+                IsWaitDialogActive = false;
+            }
         }
 
         /// <summary>
@@ -346,8 +352,8 @@ namespace NGDataView
         }
 
         /// <summary>
-        /// Only a non-Ok status is acted on here. It clears the list and ends the busy cursor and
-        /// indicator. On success the list is built from the progress events.
+        /// Only a non-Ok status is acted on here. It clears the list, ends the busy cursor and
+        /// indicator and closes the wait dialog. On success the list is built from the progress events.
         /// </summary>
         private void RSMControl_GetLocalScannersCompleted(object sender, RSMAsyncCompletedEventArgs e)
     {
