@@ -196,6 +196,7 @@ namespace NGScannerCommunication
 
         /// <summary>
         /// Sends the next barcode in a text mode, or the next sample image in the SNAPI image mode.
+        /// In HID keyboard mode the PC sees only its host, so the data comes as the host's.
         /// A device off line or in no data mode ignores the trigger.
         /// </summary>
         private void Trigger(Device device)
@@ -203,7 +204,8 @@ namespace NGScannerCommunication
             if (!device.Connected)
                 return;
             GlobalEnumerations.ScannerCommunicationMode mode = device.Scanner.ScannerType;
-            RSMScannerBarcodeDataArgs args = new RSMScannerBarcodeDataArgs { Scanner = device.Scanner, TimeStamp = DateTime.Now };
+            RSMScanner sender = mode == GlobalEnumerations.ScannerCommunicationMode.USBHID ? Host(device).Scanner : device.Scanner;
+            RSMScannerBarcodeDataArgs args = new RSMScannerBarcodeDataArgs { Scanner = sender, TimeStamp = DateTime.Now };
             if (mode == GlobalEnumerations.ScannerCommunicationMode.IVIZIONHIDIBMSNAPI && images.Count > 0)
             {
                 string file = images[Next(ref imageIndex, images.Count)];
