@@ -110,6 +110,23 @@ namespace NGDataView
                             // Cascaded scanners are added to the search list too, so deeper chains
                             // also work, as long as the list order puts parents first.
                             tempCM.Add(tempModel);
+
+                            if (List[i].Scanner.Scale != null)
+                            {
+                                CascadedModel tempMod = new CascadedModel();
+                                tempMod.Name = List[i].Scanner.Scale.Model;
+                                tempMod.ScannerSerialNumber = List[i].Scanner.Scale.SerialNumber;
+                                tempMod.DataViewScannerItem.DataContext = List[i].Scanner.Scale;
+                                tempModel.Children.Add(tempMod);
+
+                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.imgScannerFamilyImageBorder.Visibility = System.Windows.Visibility.Hidden;
+                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.imgScaleImageBorder.Visibility = System.Windows.Visibility.Visible;
+                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.ConfigWrapPanel.Visibility = System.Windows.Visibility.Hidden;
+                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.tblFW.Visibility = System.Windows.Visibility.Hidden;
+                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.tblFWContent.Visibility = System.Windows.Visibility.Hidden;
+                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.tblSpace.Visibility = System.Windows.Visibility.Hidden;
+                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.ToolTip = null;
+                            }
                             break;
                         }
                     }
