@@ -51,7 +51,7 @@ namespace NGDataView
         {
             // While the DSL tab is open and this scanner is busy, the click is ignored and the
             // icons stay as they are, so the user can retry.
-            if(ApplicationManager.GetManager().IsDSLTabOpen && ApplicationManager.GetManager().IsScannerBusy((Tag as ScannerEx).Model, (Tag as ScannerEx).SerialNumber))
+            if(ApplicationManager.GetManager().IsDSLTabOpen && Tag is ScannerEx && ApplicationManager.GetManager().IsScannerBusy((Tag as ScannerEx).Model, (Tag as ScannerEx).SerialNumber))
                 return;
 
             // The icons swap only after the busy check passes, so the icon matches the last
