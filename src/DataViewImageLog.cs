@@ -153,8 +153,8 @@ namespace NGDataView
             di.DeleteImage += new DataViewImageItem.DeleteImageDelegate(image_DeleteImage);
             this.spDefaultMessage.Visibility = Visibility.Collapsed;
 
-            // Stays true until the placeholder's busy indicator stops, whether by image arrival or
-            // timeout, via image_EnableSoftTrigger.
+            // Stays true until the placeholder's busy indicator stops, whether by image arrival,
+            // timeout or ClearLog, via image_EnableSoftTrigger.
             isInCaptureMode = true;
 
             this.DataViewImageCollectionChanged();
@@ -197,7 +197,10 @@ namespace NGDataView
         public void ClearLog()
         {
             // Items are cleared without checking for unsaved images; callers can check
-            // FindUnsavedImages first.
+            // FindUnsavedImages first. A pending capture's wait is ended first, which leaves
+            // capture mode, so an image that still arrives becomes a new item.
+            if (this.wpImageCollection.Children.Count > 0 && (wpImageCollection.Children[0] as DataViewImageItem).IsWaitingForImage())
+                (wpImageCollection.Children[0] as DataViewImageItem).StopBusyIndicator();
             this.wpImageCollection.Children.Clear();
             this.spDefaultMessage.Visibility = Visibility.Visible;
         }
