@@ -1057,8 +1057,11 @@ namespace NGDataView
             UpdatePreviewPaneButtonState();
             UpdateImageCounter();
 
-            // The controls and scannerDOM are loaded from the image that is now selected.
+            // The controls and scannerDOM are loaded from the image that is now selected, with
+            // the data change handler detached so the reload is not counted as an edit.
+            StopDataChangeEventHandler();
             UpdateUIElements();
+            StartDataChangeEventHandler();
         }
 
         //-----------------------------------------------------------------------
@@ -1093,7 +1096,7 @@ namespace NGDataView
                     CloseZoomPane();
 
                     //hide the modified message
-                    ucModifiedMessage.Visibility = Visibility.Hidden;
+                    ucModifiedMessage.Visibility = Visibility.Collapsed;
 
                     CaptureNewImage();
                 }
