@@ -431,6 +431,7 @@ namespace NGDataView
         /// </summary>
         public void BackToScannerList()
         {
+            StopTimer();
             StopListner();
             NGApplicationManager.ApplicationManager.GetManager().RSMControl.DataViewSelectedScanner = null;
 
