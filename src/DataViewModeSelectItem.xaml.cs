@@ -99,7 +99,7 @@ namespace NGDataView
         private void lblModeLinkTitle_MouseLeave(object sender, MouseEventArgs e)
         {
             lblModeLinkTitle.Foreground = new SolidColorBrush(Color.FromRgb(0, 142, 229));
-            Mouse.OverrideCursor = Cursors.Arrow;
+            Mouse.OverrideCursor = null;
         }
 
         private void lblModeLinkTitle_MouseUp(object sender, MouseButtonEventArgs e)
