@@ -176,6 +176,8 @@ namespace NGDataView
         private void NoScannersFound()
         {
             scannerDataBINDER.RemoveAll();
+            UpdateList();
+            gdList.Visibility = Visibility.Hidden;
             ToggleMainProgressIndicator(false);
             Mouse.OverrideCursor = Cursors.Arrow;
 
@@ -208,7 +210,8 @@ namespace NGDataView
         /// <param name="e">The <see cref="System.Collections.Specialized.NotifyCollectionChangedEventArgs"/> instance containing the event data.</param>
         private void OnlineScannerList_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            // This only shows the tree. Hiding it when the list is empty is done in CreateBinder.
+            // This only shows the tree. Hiding it when the list is empty is done in CreateBinder
+            // and NoScannersFound.
             if (scannerDataBINDER.OnlineScannerList.Count > 0)
             {
                 gdList.Visibility = Visibility.Visible;
