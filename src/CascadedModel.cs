@@ -31,101 +31,100 @@ namespace NGDataView
 
         /// <summary>
         /// Builds a tree with one root per top-level scanner, where ParentScannerID &lt;= 0. A
-        /// cascaded scanner is attached only when its parent came earlier in List; otherwise it is
+        /// cascaded scanner is attached only when its parent came earlier in scannerList; otherwise it is
         /// left out without notice. Each scanner's scale becomes a leaf child of that scanner.
         /// </summary>
-        public static List<CascadedModel> CreateCascadedModel(ObservableCollection<ScannerEx> List, ObservableCollection<RSMScale> ScaleList)
+        public static List<CascadedModel> CreateCascadedModel(ObservableCollection<ScannerEx> scannerList, ObservableCollection<RSMScale> ScaleList)
         {
             List<CascadedModel> cascadedModels = new List<CascadedModel>();
-            List<CascadedModel> tempCM = new List<CascadedModel>();
-            ObservableCollection<RSMScale> tempScaleList = new ObservableCollection<RSMScale>();
+            List<CascadedModel> scannerNodes = new List<CascadedModel>();
             // The copied scale list is not used to build the tree.
-            tempScaleList = CreateLocalScaleList(ScaleList);
+            ObservableCollection<RSMScale> tempScaleList = CreateLocalScaleList(ScaleList);
 
-            for (int i = 0; i < List.Count; i++)
+            for (int i = 0; i < scannerList.Count; i++)
             {
                 // Zero or a negative value means the scanner has no parent.
-                if (List[i].Scanner.ParentScannerID <= 0)
+                if (scannerList[i].Scanner.ParentScannerID <= 0)
                 {
-                    CascadedModel tempModel = new CascadedModel();
-                    tempModel.Name = List[i].Model;
-                    tempModel.ScannerSerialNumber = List[i].SerialNumber;
+                    CascadedModel scannerNode = new CascadedModel();
+                    scannerNode.Name = scannerList[i].Model;
+                    scannerNode.ScannerSerialNumber = scannerList[i].SerialNumber;
 
-                    tempModel.DataViewScannerItem.ucDataViewScannerHeader.imgScannerFamilyImageBorder.Visibility = System.Windows.Visibility.Visible;
-                    tempModel.DataViewScannerItem.ucDataViewScannerHeader.imgScaleImageBorder.Visibility = System.Windows.Visibility.Hidden;
+                    scannerNode.DataViewScannerItem.ucDataViewScannerHeader.imgScannerFamilyImageBorder.Visibility = System.Windows.Visibility.Visible;
+                    scannerNode.DataViewScannerItem.ucDataViewScannerHeader.imgScaleImageBorder.Visibility = System.Windows.Visibility.Hidden;
                     
                     
                     
-                    tempModel.DataViewScannerItem.DataContext = List[i];
-                    tempModel.DataViewScannerItem.ucDataViewScannerHeader.ToolTip = "Double click to select this scanner";
+                    scannerNode.DataViewScannerItem.DataContext = scannerList[i];
+                    scannerNode.DataViewScannerItem.ucDataViewScannerHeader.ToolTip = "Double click to select this scanner";
 
-                    cascadedModels.Add(tempModel);
-                    tempCM.Add(tempModel);
+                    cascadedModels.Add(scannerNode);
+                    scannerNodes.Add(scannerNode);
 
-                    if (List[i].Scanner.Scale != null)
+                    if (scannerList[i].Scanner.Scale != null)
                     {
-                        CascadedModel tempMod = new CascadedModel();
-                        tempMod.Name = List[i].Scanner.Scale.Model;
-                        tempMod.ScannerSerialNumber = List[i].Scanner.Scale.SerialNumber;
-                        tempMod.DataViewScannerItem.DataContext = List[i].Scanner.Scale;
+                        CascadedModel scaleNode = new CascadedModel();
+                        scaleNode.Name = scannerList[i].Scanner.Scale.Model;
+                        scaleNode.ScannerSerialNumber = scannerList[i].Scanner.Scale.SerialNumber;
+                        scaleNode.DataViewScannerItem.DataContext = scannerList[i].Scanner.Scale;
                         
                         // The scale node is added ahead of any cascaded scanners, so it is the
                         // first child.
-                        tempModel.Children.Add(tempMod);
+                        scannerNode.Children.Add(scaleNode);
                         		
-                        tempMod.DataViewScannerItem.ucDataViewScannerHeader.imgScannerFamilyImageBorder.Visibility = System.Windows.Visibility.Hidden;
-                        tempMod.DataViewScannerItem.ucDataViewScannerHeader.imgScaleImageBorder.Visibility = System.Windows.Visibility.Visible;
+                        scaleNode.DataViewScannerItem.ucDataViewScannerHeader.imgScannerFamilyImageBorder.Visibility = System.Windows.Visibility.Hidden;
+                        scaleNode.DataViewScannerItem.ucDataViewScannerHeader.imgScaleImageBorder.Visibility = System.Windows.Visibility.Visible;
                         
-                        tempMod.DataViewScannerItem.ucDataViewScannerHeader.ConfigWrapPanel.Visibility = System.Windows.Visibility.Hidden;
-                        tempMod.DataViewScannerItem.ucDataViewScannerHeader.tblFW.Visibility = System.Windows.Visibility.Hidden;
-                        tempMod.DataViewScannerItem.ucDataViewScannerHeader.tblFWContent.Visibility = System.Windows.Visibility.Hidden;
-                        tempMod.DataViewScannerItem.ucDataViewScannerHeader.tblSpace.Visibility = System.Windows.Visibility.Hidden;
+                        scaleNode.DataViewScannerItem.ucDataViewScannerHeader.ConfigWrapPanel.Visibility = System.Windows.Visibility.Hidden;
+                        scaleNode.DataViewScannerItem.ucDataViewScannerHeader.tblFW.Visibility = System.Windows.Visibility.Hidden;
+                        scaleNode.DataViewScannerItem.ucDataViewScannerHeader.tblFWContent.Visibility = System.Windows.Visibility.Hidden;
+                        scaleNode.DataViewScannerItem.ucDataViewScannerHeader.tblSpace.Visibility = System.Windows.Visibility.Hidden;
 
 
-                        tempMod.DataViewScannerItem.ucDataViewScannerHeader.ToolTip = null;
+                        scaleNode.DataViewScannerItem.ucDataViewScannerHeader.ToolTip = null;
                     }
                   
                 }
                 else
                 {
-                    // Only scanner nodes are in tempCM, so the cast to ScannerEx holds; scale
+                    // Only scanner nodes are in scannerNodes, so the cast to ScannerEx holds; scale
                     // nodes are never looked at as parents.
-                    for (int j = 0; j < tempCM.Count; j++)
+                    for (int j = 0; j < scannerNodes.Count; j++)
                     {
-                        if (((ScannerEx)tempCM[j].DataViewScannerItem.DataContext).Scanner.Id == List[i].ParentScannerID)
+                        if (((ScannerEx)scannerNodes[j].DataViewScannerItem.DataContext).Scanner.Id == scannerList[i].ParentScannerID)
                         {
-                            CascadedModel parent = tempCM[j];
-                            CascadedModel tempModel = new CascadedModel();
-                            tempModel.Name = List[i].Model;
-                            tempModel.ScannerSerialNumber = List[i].SerialNumber;
+                            CascadedModel parent = scannerNodes[j];
+                            CascadedModel scannerNode = new CascadedModel();
+                            scannerNode.Name = scannerList[i].Model;
+                            scannerNode.ScannerSerialNumber = scannerList[i].SerialNumber;
 
-                            tempModel.DataViewScannerItem.ucDataViewScannerHeader.imgScannerFamilyImageBorder.Visibility = System.Windows.Visibility.Visible;
-                            tempModel.DataViewScannerItem.ucDataViewScannerHeader.imgScaleImageBorder.Visibility = System.Windows.Visibility.Hidden;
+                            scannerNode.DataViewScannerItem.ucDataViewScannerHeader.imgScannerFamilyImageBorder.Visibility = System.Windows.Visibility.Visible;
+                            scannerNode.DataViewScannerItem.ucDataViewScannerHeader.imgScaleImageBorder.Visibility = System.Windows.Visibility.Hidden;
                             
 
-                            tempModel.DataViewScannerItem.DataContext = List[i];
-                            tempModel.DataViewScannerItem.ucDataViewScannerHeader.ToolTip = "Double click to select this scanner";
+                            scannerNode.DataViewScannerItem.DataContext = scannerList[i];
+                            scannerNode.DataViewScannerItem.ucDataViewScannerHeader.ToolTip = "Double click to select this scanner";
 
-                            parent.Children.Add(tempModel);
+                            parent.Children.Add(scannerNode);
                             // Cascaded scanners are added to the search list too, so deeper chains
                             // also work, as long as the list order puts parents first.
-                            tempCM.Add(tempModel);
+                            scannerNodes.Add(scannerNode);
 
-                            if (List[i].Scanner.Scale != null)
+                            if (scannerList[i].Scanner.Scale != null)
                             {
-                                CascadedModel tempMod = new CascadedModel();
-                                tempMod.Name = List[i].Scanner.Scale.Model;
-                                tempMod.ScannerSerialNumber = List[i].Scanner.Scale.SerialNumber;
-                                tempMod.DataViewScannerItem.DataContext = List[i].Scanner.Scale;
-                                tempModel.Children.Add(tempMod);
+                                CascadedModel scaleNode = new CascadedModel();
+                                scaleNode.Name = scannerList[i].Scanner.Scale.Model;
+                                scaleNode.ScannerSerialNumber = scannerList[i].Scanner.Scale.SerialNumber;
+                                scaleNode.DataViewScannerItem.DataContext = scannerList[i].Scanner.Scale;
+                                scannerNode.Children.Add(scaleNode);
 
-                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.imgScannerFamilyImageBorder.Visibility = System.Windows.Visibility.Hidden;
-                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.imgScaleImageBorder.Visibility = System.Windows.Visibility.Visible;
-                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.ConfigWrapPanel.Visibility = System.Windows.Visibility.Hidden;
-                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.tblFW.Visibility = System.Windows.Visibility.Hidden;
-                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.tblFWContent.Visibility = System.Windows.Visibility.Hidden;
-                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.tblSpace.Visibility = System.Windows.Visibility.Hidden;
-                                tempMod.DataViewScannerItem.ucDataViewScannerHeader.ToolTip = null;
+                                scaleNode.DataViewScannerItem.ucDataViewScannerHeader.imgScannerFamilyImageBorder.Visibility = System.Windows.Visibility.Hidden;
+                                scaleNode.DataViewScannerItem.ucDataViewScannerHeader.imgScaleImageBorder.Visibility = System.Windows.Visibility.Visible;
+                                scaleNode.DataViewScannerItem.ucDataViewScannerHeader.ConfigWrapPanel.Visibility = System.Windows.Visibility.Hidden;
+                                scaleNode.DataViewScannerItem.ucDataViewScannerHeader.tblFW.Visibility = System.Windows.Visibility.Hidden;
+                                scaleNode.DataViewScannerItem.ucDataViewScannerHeader.tblFWContent.Visibility = System.Windows.Visibility.Hidden;
+                                scaleNode.DataViewScannerItem.ucDataViewScannerHeader.tblSpace.Visibility = System.Windows.Visibility.Hidden;
+                                scaleNode.DataViewScannerItem.ucDataViewScannerHeader.ToolTip = null;
                             }
                             break;
                         }
