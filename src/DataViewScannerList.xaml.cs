@@ -395,8 +395,8 @@ namespace NGDataView
         public void ScannerFound(object sender, RSMScannerDiscoveryArgs e)
         {
             
-            RSMScanner[] device = e.Scanners;
-            foreach (RSMScanner curDevice in device )
+            RSMScanner[] scanners = e.Scanners;
+            foreach (RSMScanner curDevice in scanners)
             {
                 // A ScannerCommunicationMode of None marks a device that is not shown.
                 if(curDevice.ScannerType != GlobalEnumerations.ScannerCommunicationMode.None)
@@ -424,10 +424,10 @@ namespace NGDataView
         /// <param name="e">The <see cref="NGScannerCommunication.RSMScannerDiscoveryArgs"/> instance containing the event data.</param>
         public void ScannerLost(object sender, RSMScannerDiscoveryArgs e)
         {
-            RSMScanner[] device = e.Scanners;
+            RSMScanner[] scanners = e.Scanners;
             lock (syncObject)
             {
-                foreach (RSMScanner curDevice in device)
+                foreach (RSMScanner curDevice in scanners)
                 {
                     scannerDataBINDER.RemoveScanner(curDevice);
                 }
@@ -481,20 +481,20 @@ namespace NGDataView
         {
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {
-                ScannerEx label = item as ScannerEx;
-                Scanner FoundScanner = ApplicationManager.GetManager().GetScanner(label.Scanner);
+                ScannerEx scannerItem = item as ScannerEx;
+                Scanner FoundScanner = ApplicationManager.GetManager().GetScanner(scannerItem.Scanner);
 
                 if (FoundScanner != null)
                 {
                     if (FoundScanner.State == GlobalEnumerations.ScannerObjectStates.ErrorScannerConfigurationError)
                     {
                         Mouse.OverrideCursor = Cursors.Arrow;
-                        ShowInvalidConfiguratinError("USB Connected scanner: " + label.Scanner.SerialNumber);
+                        ShowInvalidConfiguratinError("USB Connected scanner: " + scannerItem.Scanner.SerialNumber);
                     }
                     else if (FoundScanner.State == GlobalEnumerations.ScannerObjectStates.ErrorConfPluginNotFound)
                     {
                         Mouse.OverrideCursor = Cursors.Arrow;
-                        ShowConfigurationPluginNotFoundError("USB Connected scanner: " + label.Scanner.SerialNumber);
+                        ShowConfigurationPluginNotFoundError("USB Connected scanner: " + scannerItem.Scanner.SerialNumber);
                     }
                     else if (FoundScanner.State == GlobalEnumerations.ScannerObjectStates.ErrorCONFIGIncompleteConfiguration || FoundScanner.State == GlobalEnumerations.ScannerObjectStates.ErrorCONFIGReadError)
                     {
@@ -505,7 +505,7 @@ namespace NGDataView
                     {
                         ApplicationManager.GetManager().GetImageSettingsOnly(FoundScanner);
                         ApplicationManager.GetManager().SetDataViewSelectedScanner(selectedScanner);
-                        GoToDataViewContentText(GlobalEnumerations.DataViewState.e_DataViewContent, label, FoundScanner);
+                        GoToDataViewContentText(GlobalEnumerations.DataViewState.e_DataViewContent, scannerItem, FoundScanner);
                     }
                 }
 
@@ -721,8 +721,7 @@ namespace NGDataView
         /// <returns></returns>
         private ScannerEx GetSelectedItem()
         {
-            CascadedModel tempModel = new CascadedModel();
-            tempModel = (CascadedModel)tvScannerList.SelectedItem;
+            CascadedModel tempModel = (CascadedModel)tvScannerList.SelectedItem;
 
             foreach (ScannerEx Item in scannerDataBINDER.OnlineScannerList)
             {
