@@ -203,11 +203,11 @@ namespace NGDataView
             {
                 timerRestartDataListnerDispatch = new System.Windows.Threading.DispatcherTimer();
                 timerRestartDataListnerDispatch.Interval = TimeSpan.FromMilliseconds(1000);
-                timerRestartDataListnerDispatch.Tick += new EventHandler(timerGetParametes_Tick);
+                timerRestartDataListnerDispatch.Tick += new EventHandler(timerRestartDataListner_Tick);
             }
             timerRestartDataListnerDispatch.Start();
         }
-        void timerGetParametes_Tick(object sender, EventArgs e)
+        void timerRestartDataListner_Tick(object sender, EventArgs e)
         {
             timerRestartDataListnerDispatch.Stop();
             StartDataEventListner();
@@ -240,15 +240,13 @@ namespace NGDataView
                     bmp.StreamSource = memoryStream;
                     bmp.EndInit();
                     {
-                        Guid imageGuid = Guid.NewGuid();
-
                         if (dataViewState == NGSolutionGlobals.GlobalEnumerations.DataViewState.Imagesettings)
                         {
-                            ucDataViewImageSettings.InsetNewImage(e.TimeStamp, bmp, e.DataTypeString, (object)e.RawImageData, e.ImageType);
+                            ucDataViewImageSettings.InsetNewImage(e.TimeStamp, bmp, e.DataTypeString, e.RawImageData, e.ImageType);
                         }
                         else
                         {
-                            imageGuid = ucDataViewImageLog.InsetNewImage(e.TimeStamp, bmp, e.DataTypeString, (object)e.RawImageData, e.ImageType);
+                            Guid imageGuid = ucDataViewImageLog.InsetNewImage(e.TimeStamp, bmp, e.DataTypeString, e.RawImageData, e.ImageType);
                             // Image entries are reported through OnUpdateScanData but are not
                             // added to scanDataCollection. The barcode count and the text log
                             // therefore only ever hold non-image scans.
@@ -761,12 +759,12 @@ namespace NGDataView
             // the collection handlers are attached only once.
             if (!isLoaded)
             {
-                scanDataCollection.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(_ScanDataCollection_CollectionChanged);
+                scanDataCollection.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(scanDataCollection_CollectionChanged);
                 ucDataViewImageLog.DataViewImageCollectionChanged += new DataViewImageLog.DataViewImageCollectionChangedDelegate(ucDataViewImageLog_DataViewImageCollectionChanged);
             }
             isLoaded = true;
         }
-        void _ScanDataCollection_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        void scanDataCollection_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             NotifyChanges();
         }
@@ -792,7 +790,6 @@ namespace NGDataView
             }
             else
             {
-                bool Result;
                 foreach (NGSolutionGlobals.ScannerEx ScannerItem in TempOnlineScannerList)
                 {
                     if (e.Scanner.Model == ScannerItem.Scanner.Model && e.Scanner.SerialNumber == ScannerItem.Scanner.SerialNumber)
@@ -811,9 +808,7 @@ namespace NGDataView
                         }
                         else
                         {
-                            Result = false;
-                            Result = CheckForParent(selectedScanner, ScannerItem.Scanner);
-                            if (Result)
+                            if (CheckForParent(selectedScanner, ScannerItem.Scanner))
                             {
                                 //To use AddScanData() only in UI thread when bakcground thread sent data
                                 this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new OnScanDataEvent(AddScanData), e);
@@ -835,7 +830,6 @@ namespace NGDataView
         /// </summary>
         private bool CheckForParent(NGSolutionGlobals.ScannerEx SelectedScannerItem, NGSolutionGlobals.RSMScanner ReceivedScannerItem)
         {
-            bool Result;
             if (TempOnlineScannerList.Count > 0)
             {
                 if (SelectedScannerItem.Scanner.Id == ReceivedScannerItem.ParentScannerID)
@@ -848,8 +842,7 @@ namespace NGDataView
                     {
                         if (ScannerItem.Scanner.Id == ReceivedScannerItem.ParentScannerID)
                         {
-                            Result = CheckForParent(SelectedScannerItem, ScannerItem.Scanner);
-                            return Result;
+                            return CheckForParent(SelectedScannerItem, ScannerItem.Scanner);
                         }
                     }
                     return false;
