@@ -518,7 +518,7 @@ namespace NGDataView
         #region Event delegates
         public delegate void EnableSoftTriggerDelegate();
         public delegate void DataViewImageCollectionChangedDelegate();
-        public delegate void DataViewImageRemoveImageDelegate(Guid index);
+        public delegate void DataViewImageRemoveImageDelegate(Guid itemGuid);
         #endregion
     }
 }

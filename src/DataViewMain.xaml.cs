@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Markup;
 using NGSolutionGlobals;
 using NGApplicationManager;
 using NGDialogs;
@@ -10,7 +9,7 @@ using GlobalEnumerations = NGSolutionGlobals.GlobalEnumerations;
 
 namespace NGDataView
 {
-    public partial class DataViewMain : UserControl, IComponentConnector
+    public partial class DataViewMain : UserControl
     {
         #region Constructor & Initialization
 
@@ -125,9 +124,9 @@ namespace NGDataView
 
         }
 
-        private void ucDataViewScannerList_UpdateOnlineScannerList(System.Collections.ObjectModel.ObservableCollection<ScannerEx> List)
+        private void ucDataViewScannerList_UpdateOnlineScannerList(System.Collections.ObjectModel.ObservableCollection<ScannerEx> scannerList)
         {
-            ucDataViewContent.TempOnlineScannerList = List;
+            ucDataViewContent.TempOnlineScannerList = scannerList;
         }
 
         private void RemoveScannerItem(RSMScanner scanner)
@@ -145,25 +144,25 @@ namespace NGDataView
         {
             // Each scan reported by the content view is copied into reportData, which is the
             // source for the validation report.
-            DataViewInfo obj = new DataViewInfo();
-            obj.ItemTime = data.TimeStamp;
-            obj.ImageGuid = data.ImageGuid;
-            obj.ItemTypeDesc = data.BarCodeType;
+            DataViewInfo scanItem = new DataViewInfo();
+            scanItem.ItemTime = data.TimeStamp;
+            scanItem.ImageGuid = data.ImageGuid;
+            scanItem.ItemTypeDesc = data.BarCodeType;
             // The report tells images from barcodes only by the literal type text "IMAGE": 1 means
             // image and 0 means any other type.
-            obj.ItemType = (data.BarCodeType == "IMAGE") ? 1 : 0;
-            obj.ItemLength = data.BarCodeLength;
-            obj.SanDataOutput = data.BarCodeText;
-            obj.RawData = data.GetRawData();
-            obj.ImageData = data.ImageStream;
-            obj.ItemMode = data.BarCodeComMode;
-            reportData.DataViewScanItem.Add(obj);
+            scanItem.ItemType = (data.BarCodeType == "IMAGE") ? 1 : 0;
+            scanItem.ItemLength = data.BarCodeLength;
+            scanItem.SanDataOutput = data.BarCodeText;
+            scanItem.RawData = data.GetRawData();
+            scanItem.ImageData = data.ImageStream;
+            scanItem.ItemMode = data.BarCodeComMode;
+            reportData.DataViewScanItem.Add(scanItem);
         }
 
         //ADS:276 dataview image performance fix.
-        private void OnRemoveImageItem(Guid index)
+        private void OnRemoveImageItem(Guid imageGuid)
         {
-            reportData.DeleteImageItem(index);
+            reportData.DeleteImageItem(imageGuid);
         }
 
         private void ucDataViewContent_UpdateCommunicationMode(GlobalEnumerations.ScannerCommunicationMode mode)
