@@ -563,8 +563,8 @@ namespace NGDataView
         {
             imgZoomed.Source = bitmap;
             // The bitmap's size is kept for the Actual Size button.
-            iActualHeight = (int)((BitmapSource)(bitmap)).Height;
-            iActualWidth = (int)((BitmapSource)(bitmap)).Width;
+            iActualHeight = (int)bitmap.Height;
+            iActualWidth = (int)bitmap.Width;
             bdBorderZoom.Visibility = Visibility.Visible;
         }
         #endregion Zoom Methods
